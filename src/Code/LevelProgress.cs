@@ -7,7 +7,7 @@ public class LevelProgress : MonoBehaviour
     //text display varables
     int totalLevels = 30;
 
-    RawImage[] locationPic_holders;
+    public RawImage[] locationPic_holders;
     Text[] displayLevelNumbers;
 
     //Background LOD variables

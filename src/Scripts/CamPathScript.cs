@@ -116,7 +116,7 @@ public class CamPathScript : MonoBehaviour
         iTween.MoveTo(gameObject, iTween.Hash("position", towardsTheCar, "islocal", true,
                "delay", 0f, "time", 0.5f, "looktarget", target, "looktime", 0.5f, "easetype", iTween.EaseType.easeInOutExpo));
         iTween.MoveTo(mainCamTransform.gameObject, iTween.Hash("position", new Vector3(2f, -0.75f, 2.25f),
-            "looktarget", target.parent, "looktime", 0.05f, "islocal", true, "time", 1f, "easetype", iTween.EaseType.easeOutExpo, "oncomplete", "changeCamParent", "oncompletetarget", gameObject));
+            "looktarget", target.parent, "looktime", 0.05f, "islocal", true, "time", 1f, "easetype", iTween.EaseType.easeOutExpo, "oncomplete", "resetToNormalCam", "oncompletetarget", gameObject));
 
     }
 
