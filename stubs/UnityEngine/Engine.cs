@@ -210,7 +210,7 @@ namespace UnityEngine
 			if (target is GameObject g)
 			{
 				foreach (Transform child in g.transform.children.ToArray()) destroyNow(child.gameObject);
-				foreach (Component c in g.components) destroyNow(c);
+				foreach (Component c in g.components.ToArray()) destroyNow(c);
 				g.transform.SetParent(null, false);
 				g.destroyed = true;
 				objects.Remove(g);
