@@ -13,24 +13,35 @@ public static class Program
 
 	public static void Main()
 	{
-		Scenes.Register();
-		StandInHost.LoadFirstScene();
+		Begin();
 		string line;
 		while ((line = Console.ReadLine()) != null)
+			Command(line);
+	}
+
+	/// <summary>Builds the scenes and opens the first, as the player starts the game.</summary>
+	public static void Begin()
+	{
+		held = false;
+		clock = 0f;
+		Scenes.Register();
+		StandInHost.LoadFirstScene();
+	}
+
+	public static void Command(string line)
+	{
+		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return;
+		switch (words[0])
 		{
-			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0) continue;
-			switch (words[0])
-			{
-				case "down": held = true; press(); break;
-				case "up": held = false; if (TweenController.instance) TweenController.instance.touchpad.touchPadUp(); break;
-				case "wait": wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
-				case "music": SoundManager.instance.ButtonSound(); SoundManager.instance.ToggleMusic(); break;
-				case "sound": SoundManager.instance.ButtonSound(); SoundManager.instance.ToggleSound(); break;
-				case "spawncoin": Scenes.poolTest.spawnCoin = true; break;
-				case "destroycoin": Scenes.poolTest.destroyCoin = true; break;
-				default: Console.WriteLine("unknown command: " + line); break;
-			}
+			case "down": held = true; press(); break;
+			case "up": held = false; if (TweenController.instance) TweenController.instance.touchpad.touchPadUp(); break;
+			case "wait": wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+			case "music": SoundManager.instance.ButtonSound(); SoundManager.instance.ToggleMusic(); break;
+			case "sound": SoundManager.instance.ButtonSound(); SoundManager.instance.ToggleSound(); break;
+			case "spawncoin": Scenes.poolTest.spawnCoin = true; break;
+			case "destroycoin": Scenes.poolTest.destroyCoin = true; break;
+			default: Console.WriteLine("unknown command: " + line); break;
 		}
 	}
 
