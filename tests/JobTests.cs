@@ -226,9 +226,11 @@ public class JobTests
 		Assert.Equal(0, PlayerPrefs.GetInt("SoundPreference"));
 		Game.Load("Level1");
 		Assert.True(SoundManager.IsSoundOff() && SoundManager.IsMusicOff());
-		Game.Do("down", "wait 5", "sound");
+		Game.Do("down", "wait 3");
 		Assert.DoesNotContain("sound: BgDriveSound", Game.Output);
-		Assert.DoesNotContain("sound: Fx_CrashThud", Game.Output);
+		Assert.DoesNotContain("sound: Fx_Crash", Game.Output);
+		Assert.DoesNotContain("sound: Fx_Cone", Game.Output);
+		Game.Do("sound");
 		Game.Until(() => ScoreManager.instance.totalScore == 2);
 		Assert.True(SoundManager.instance.coneAudioSource.isPlaying && SoundManager.instance.coneAudioSource2.isPlaying);
 		SoundManager.StopSfx(null);
