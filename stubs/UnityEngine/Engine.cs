@@ -139,17 +139,16 @@ namespace UnityEngine
 			Console.Error.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 
-		internal static bool send(Component c, string name, object value)
+		internal static void send(Component c, string name, object value)
 		{
 			MethodInfo m = c is MonoBehaviour ? find(c.GetType(), name) : null;
-			if (m == null) return false;
+			if (m == null) return;
 			try
 			{
 				object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
 				if (result is IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
 			}
 			catch (Exception e) { log(e); }
-			return true;
 		}
 
 		internal static void sendAll(GameObject g, string name, object value)
@@ -221,6 +220,7 @@ namespace UnityEngine
 				if (m.awoken) send(m, "OnDestroy", null);
 				behaviours.Remove(m);
 				routines.RemoveAll(r => r.owner == m);
+				invokes.RemoveAll(d => d.target == m);
 			}
 			target.destroyed = true;
 			if (target is Component comp && !(target is Transform)) comp.go.components.Remove(comp);
