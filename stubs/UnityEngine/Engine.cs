@@ -53,7 +53,7 @@ namespace UnityEngine
 			Time.dt = seconds * Time.timeScale;
 			Time.t += Time.dt;
 			Time.ut += seconds;
-			foreach (MonoBehaviour m in live())
+			foreach (MonoBehaviour m in behaviours.ToArray())
 				if (!m.started && m.awoken && m.isEnabled && m.go.activeInHierarchy)
 				{
 					m.started = true;
@@ -98,12 +98,11 @@ namespace UnityEngine
 			return now;
 		}
 
-		static MonoBehaviour[] live() { return behaviours.FindAll(m => !m.destroyed).ToArray(); }
 
 		static void message(string name)
 		{
-			foreach (MonoBehaviour m in live())
-				if (m.started && m.isEnabled && !m.destroyed && m.go.activeInHierarchy) send(m, name, null);
+			foreach (MonoBehaviour m in behaviours.ToArray())
+				if (m.started && m.isEnabled && m.go.activeInHierarchy) send(m, name, null);
 		}
 
 		internal static void loadScene(string name)
@@ -121,7 +120,7 @@ namespace UnityEngine
 			holding++;
 			scenes[index].build();
 			release();
-			foreach (MonoBehaviour m in live())
+			foreach (MonoBehaviour m in behaviours.ToArray())
 				if (m.go.activeInHierarchy) send(m, "OnLevelWasLoaded", index);
 		}
 

@@ -102,11 +102,9 @@ namespace UnityEngine
 				bool inside = true, miss = false;
 				for (int k = 0; k < 3 && !miss; k++)
 				{
-					float o = k == 0 ? origin.x : k == 1 ? origin.y : origin.z, d = k == 0 ? dir.x : k == 1 ? dir.y : dir.z;
-					float l = k == 0 ? lo.x : k == 1 ? lo.y : lo.z, h = k == 0 ? hi.x : k == 1 ? hi.y : hi.z;
-					inside &= o > l && o < h;
-					if (Math.Abs(d) < 1e-6f) { miss = o < l || o > h; continue; }
-					float t1 = (l - o) / d, t2 = (h - o) / d;
+					inside &= origin[k] > lo[k] && origin[k] < hi[k];
+					if (Math.Abs(dir[k]) < 1e-6f) { miss = origin[k] < lo[k] || origin[k] > hi[k]; continue; }
+					float t1 = (lo[k] - origin[k]) / dir[k], t2 = (hi[k] - origin[k]) / dir[k];
 					near = Math.Max(near, Math.Min(t1, t2));
 					far = Math.Min(far, Math.Max(t1, t2));
 					miss = near > far;
