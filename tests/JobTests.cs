@@ -182,17 +182,20 @@ public class JobTests
 	}
 
 	[Fact]
-	public void UiLevelMap_NumbersPointers_MovesTheMarker_AndLoadsTheLevel()
+	public void UiLevelMap_NumbersPointers_MovesTheMarker_AndLoadsTheLevel_AlsoAfterTheLoopWraps()
 	{
-		Game.Start(("SelectedLevel", 3), ("DisplayLevel", 3));
-		Game.Load("LevelProgression");
-		LevelProgress map = Game.All<LevelProgress>()[0];
-		Assert.Equal(new[] { "01", "02", "03" }, map.LP_Pointers.Take(3).Select(p => p.locationLevelNumber.text));
-		Game.Wait(2.1f);
-		Vector3 target = map.locationPic_holders[2].transform.position + new Vector3(50f, 100f, 0f);
-		Assert.True(Vector3.Distance(map.player.position, target) < 0.5f);
-		Game.Wait(0.6f);
-		Assert.Equal("Level3", Game.Scene);
+		foreach ((int level, int display) in new[] { (3, 3), (1, 4) })
+		{
+			Game.Start(("SelectedLevel", level), ("DisplayLevel", display));
+			Game.Load("LevelProgression");
+			LevelProgress map = Game.All<LevelProgress>()[0];
+			Assert.Equal(new[] { "01", "02", "03" }, map.LP_Pointers.Take(3).Select(p => p.locationLevelNumber.text));
+			Game.Wait(2.1f);
+			Vector3 target = map.locationPic_holders[level - 1].transform.position + new Vector3(50f, 100f, 0f);
+			Assert.True(Vector3.Distance(map.player.position, target) < 0.5f);
+			Game.Wait(0.6f);
+			Assert.Equal("Level" + level, Game.Scene);
+		}
 	}
 
 	[Fact]

@@ -36,11 +36,11 @@ public static class Program
 		{
 			case "down": held = true; press(); break;
 			case "up": held = false; if (TweenController.instance) TweenController.instance.touchpad.touchPadUp(); break;
-			case "wait": wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+			case "wait": if (words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) wait(seconds); else goto default; break;
 			case "music": SoundManager.instance.ButtonSound(); SoundManager.instance.ToggleMusic(); break;
 			case "sound": SoundManager.instance.ButtonSound(); SoundManager.instance.ToggleSound(); break;
-			case "spawncoin": Scenes.poolTest.spawnCoin = true; break;
-			case "destroycoin": Scenes.poolTest.destroyCoin = true; break;
+			case "spawncoin": if (Scenes.poolTest) Scenes.poolTest.spawnCoin = true; break;
+			case "destroycoin": if (Scenes.poolTest) Scenes.poolTest.destroyCoin = true; break;
 			default: Console.WriteLine("unknown command: " + line); break;
 		}
 	}

@@ -94,7 +94,7 @@ public class LevelProgress : MonoBehaviour
         {
             beginningLevelNumber = 1;
             moveToPic = locationPic_holders[selectedLevel - 1];
-            centerOn = locationPic_holders[selectedLevel - 2];
+            centerOn = locationPic_holders[Mathf.Max(selectedLevel - 2, 0)];
         }
         else
         {
