@@ -12,7 +12,7 @@ using Xunit;
 // Plays the example's scenes through the host's hook, as a player would.
 static class Game
 {
-	static StringWriter output;
+	static StringWriter output, errors;
 
 	// A new start with the given saves; the loader then opens the saved level.
 	public static void Start(params (string key, int value)[] saves)
@@ -22,6 +22,8 @@ static class Game
 		foreach (var save in saves) PlayerPrefs.SetInt(save.key, save.value);
 		output = new StringWriter();
 		Console.SetOut(output);
+		errors = new StringWriter();
+		Console.SetError(errors);
 		Program.Begin();
 		Wait(0.1f);
 	}
@@ -47,6 +49,7 @@ static class Game
 
 	public static string Scene { get { return Scenes.names[Application.loadedLevel]; } }
 	public static string Output { get { return output.ToString(); } }
+	public static string Errors { get { return errors.ToString(); } }
 	public static TweenController Race { get { return TweenController.instance; } }
 	public static TweenController.TweenCar Player { get { return TweenController.instance.playerCar; } }
 

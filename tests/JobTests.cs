@@ -83,6 +83,15 @@ public class JobTests
 		Assert.True(CamPathScript.instance.perfectBlast.activeSelf);
 		float drained = 1f - 1.15f * Game.Player.pathPercentage / Game.Race.finishPercentage;
 		Assert.True(TimeBarController.instance.fillValue > drained + 0.1f);
+
+		Game.Start(("currentLevel", 3), ("DisplayLevel", 3));
+		body = Game.Player.carBody;
+		body.rearLeft_Skidtrail = body.rearRight_Skidtrail = null;
+		Game.Do("down");
+		Game.Until(() => Game.Race.playerDrifting);
+		Game.Wait(0.5f);
+		Assert.True(body.rearLeft_driftParticles.activeSelf);
+		Assert.Empty(Game.Errors);
 	}
 
 	[Fact]
@@ -184,9 +193,9 @@ public class JobTests
 	[Fact]
 	public void UiLevelMap_NumbersPointers_MovesTheMarker_AndLoadsTheLevel_AlsoAfterTheLoopWraps()
 	{
-		foreach ((int level, int display) in new[] { (3, 3), (1, 4) })
+		foreach ((int level, (string, int)[] saves) in new[] { (3, new[] { ("SelectedLevel", 3), ("DisplayLevel", 3) }), (1, new[] { ("SelectedLevel", 1), ("DisplayLevel", 4) }), (1, new[] { ("DisplayLevel", 10) }) })
 		{
-			Game.Start(("SelectedLevel", level), ("DisplayLevel", display));
+			Game.Start(saves);
 			Game.Load("LevelProgression");
 			LevelProgress map = Game.All<LevelProgress>()[0];
 			Assert.Equal(new[] { "01", "02", "03" }, map.LP_Pointers.Take(3).Select(p => p.locationLevelNumber.text));
@@ -242,6 +251,11 @@ public class JobTests
 		Assert.True(SoundManager.instance.musicAudio.isPlaying);
 		SoundManager.StopMusic(SoundManager.instance.BgDriveSound);
 		Assert.False(SoundManager.instance.musicAudio.isPlaying);
+
+		Game.Start(("MusicPreference", 0));
+		Game.Do("down", "wait 2", "music");
+		Assert.Contains("sound: BgDriveSound", Game.Output);
+		Assert.True(SoundManager.instance.musicAudio.isPlaying);
 	}
 
 	[Fact]
@@ -264,7 +278,11 @@ public class JobTests
 		OpponentsNameScript.shuffleOpponentIndexes(3);
 		var picked = OpponentsNameScript.getSelectedOpponentsIndexes(3);
 		Assert.Equal(string.Join(";", picked) + ";", PlayerPrefs.GetString("SelectedOpponentNameIndexes"));
-		Assert.Equal(3, picked.Select(i => i % 3).Distinct().Count());
+		Assert.Equal(3, picked.Select(i => i % 4).Distinct().Count());
+
+		PlayerPrefs.SetInt("SelectedFlag", 2);
+		Assert.True(System.Threading.Tasks.Task.Run(() => OpponentsNameScript.shuffleOpponentIndexes(3)).Wait(5000));
+		Assert.DoesNotContain(0, OpponentsNameScript.getSelectedOpponentsIndexes(3).Select(i => i % 4));
 	}
 
 	[Fact]

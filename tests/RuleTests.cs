@@ -49,7 +49,7 @@ public class RuleTests
 		Assert.False(pointers[1].completeStamp.activeSelf);
 		Game.Wait(1f);
 		Assert.True(pointers[1].isCompleted && pointers[1].completeStamp.activeSelf);
-		Assert.True(pointers[2].shatteredLock.activeSelf && !pointers[2].lockImg.activeSelf);
+		Assert.True(pointers[2].shatteredLock.activeSelf && !pointers[2].lockImg.activeSelf && !pointers[2].isLocked);
 		Assert.Contains("stamp", Game.Output);
 
 		pointers = map(("SelectedLevel", 9), ("DisplayLevel", 9));

@@ -50,7 +50,7 @@ public class LevelProgress : MonoBehaviour
         currentLevelNumber = PlayerPrefs.GetInt("SelectedLevel", 1);
         displayLevelNumber = PlayerPrefs.GetInt("DisplayLevel", 1);
         
-        pointerNumber = currentLevelNumber %10;
+        pointerNumber = (currentLevelNumber - 1) %10 + 1;
         
         int totalLevelsCounter = 0;
         if(currentLevelNumber > 10)
@@ -61,7 +61,7 @@ public class LevelProgress : MonoBehaviour
         {
             totalLevelsCounter = 20;
         }
-        var shortenedIndex = displayLevelNumber - (displayLevelNumber % 10)+ 1;
+        var shortenedIndex = displayLevelNumber - ((displayLevelNumber - 1) % 10);
         for(int i =0;i<LP_Pointers.Length;i++)
         {
             LP_Pointers[i].locationLevelNumber.text = shortenedIndex < 100 ? shortenedIndex.ToString("00") : shortenedIndex.ToString("000");
@@ -135,7 +135,7 @@ public class LevelProgress : MonoBehaviour
 
     void LoadScene()
     {
-        int currentLevel = PlayerPrefs.GetInt("SelectedLevel");
+        int currentLevel = PlayerPrefs.GetInt("SelectedLevel", 1);
         SceneManager.LoadScene("Level" + currentLevel);
     }
 }

@@ -196,7 +196,7 @@ public class CamPathScript : MonoBehaviour
         float currentHeight = mainCamTransform.position.y;
         currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, rotationDamping * Time.unscaledDeltaTime * 0.5f);
         currentHeight = Mathf.LerpUnclamped(currentHeight, wantedHeight, heightDamping * Time.unscaledDeltaTime * 0.5f);
-        Quaternion currentRotation = Quaternion.Euler(0, wantedRotationAngle, 0);
+        Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
         Vector3 vector3 = target.position;
         vector3 -= currentRotation * Vector3.forward * 12f;
         vector3 = new Vector3(vector3.x, currentHeight, vector3.z);
@@ -213,7 +213,7 @@ public class CamPathScript : MonoBehaviour
         float wantedHeight = crashTarget.position.y + height;
         float currentRotationAngle = transform.eulerAngles.y;
         float currentHeight = transform.position.y;
-        currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, currentRotationAngle, rotationDamping * Time.unscaledDeltaTime);
+        currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, rotationDamping * Time.unscaledDeltaTime);
         currentHeight = Mathf.LerpUnclamped(currentHeight, wantedHeight, heightDamping * Time.unscaledDeltaTime);
 
         Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);

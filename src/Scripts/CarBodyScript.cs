@@ -150,7 +150,7 @@ public class CarBodyScript : MonoBehaviour
     {
         if (pivot_RearLeft.localPosition.y > 0 - 0.3f)
         {
-            body_FrontPivot.localRotation = Quaternion.Slerp(body_FrontPivot.localRotation, Quaternion.Euler(4 + (pivot_RearRight.localPosition.y + 0.3f) * 10, body_FrontPivot.localEulerAngles.y, body_FrontPivot.localEulerAngles.z), 10 * Time.deltaTime);
+            body_FrontPivot.localRotation = Quaternion.Slerp(body_FrontPivot.localRotation, Quaternion.Euler(4 + (pivot_RearLeft.localPosition.y + 0.3f) * 10, body_FrontPivot.localEulerAngles.y, body_FrontPivot.localEulerAngles.z), 10 * Time.deltaTime);
         }
         else if (body_FrontPivot.localEulerAngles.x > 0)
         {
@@ -177,8 +177,10 @@ public class CarBodyScript : MonoBehaviour
                 rearLeft_driftParticles.SetActive(true);
                 rearRight_driftParticles.SetActive(true);
             }
-            rearLeft_Skidtrail.SetActive(true);
-            rearRight_Skidtrail.SetActive(true);
+            if (rearLeft_Skidtrail)
+                rearLeft_Skidtrail.SetActive(true);
+            if (rearRight_Skidtrail)
+                rearRight_Skidtrail.SetActive(true);
         }
         else
         {
@@ -187,8 +189,10 @@ public class CarBodyScript : MonoBehaviour
                 rearLeft_driftParticles.SetActive(false);
                 rearRight_driftParticles.SetActive(false);
             }
-            rearLeft_Skidtrail.SetActive(false);
-            rearRight_Skidtrail.SetActive(false);
+            if (rearLeft_Skidtrail)
+                rearLeft_Skidtrail.SetActive(false);
+            if (rearRight_Skidtrail)
+                rearRight_Skidtrail.SetActive(false);
         }
     }
 }

@@ -52,6 +52,6 @@ public class LP_PointerScript : MonoBehaviour
     {
         lockImg.SetActive(false);
         shatteredLock.SetActive(true);
-        isLocked = true;
+        isLocked = false;
     }
 }

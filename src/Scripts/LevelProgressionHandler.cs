@@ -169,7 +169,7 @@ public class LevelProgressionHandler : MonoBehaviour
                     disNumber = displayLevelNumber - 1;
                     print("disNumCount 3 : " + disNumber);
 
-                    picIndex = disNumber % (10 * 3);
+                    picIndex = disNumber % (10 * 3) - 1;
                     print("Pic index 3: " + picIndex);
 
                     for (int i = camFocusPointer - 1; i > 7; i--)

@@ -37,7 +37,8 @@ public class ObjectPoolHandler : MonoBehaviour
     {
         for (int i = 0; i < poolObjects.Length; i++)
         {
-            poolObjects[i].parent = Instantiate(new GameObject(), this.transform);
+            poolObjects[i].parent = new GameObject();
+            poolObjects[i].parent.transform.SetParent(this.transform, false);
             poolObjects[i].parent.name = poolObjects[i].prefab.name + " Parent";
             poolObjects[i].retrieveIndex = poolObjects[i].poolSize - 1;
             for (int j = 0; j < poolObjects[i].poolSize; j++)

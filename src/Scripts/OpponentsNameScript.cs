@@ -59,7 +59,7 @@ public class OpponentsNameScript : MonoBehaviour
 
             for (int j = 0; j < i; j++)
             {
-                if (randArr[i] == randArr[j] || randArr[i] % oppLength + 1 == randArr[j] % oppLength + 1 || ((randArr[i] % oppLength + 1) == (PlayerPrefs.GetInt("SelectedFlag") - 1)))
+                if (randArr[i] == randArr[j] || randArr[i] % (oppLength + 1) + 1 == randArr[j] % (oppLength + 1) + 1 || ((randArr[i] % (oppLength + 1) + 1) == (PlayerPrefs.GetInt("SelectedFlag") - 1)))
                 {
                     iterateFlag = true;
                     break;
@@ -67,7 +67,7 @@ public class OpponentsNameScript : MonoBehaviour
             }
 
             if (i == 0)
-                if ((randArr[i] % oppLength + 1) == (PlayerPrefs.GetInt("SelectedFlag") - 1))
+                if ((randArr[i] % (oppLength + 1) + 1) == (PlayerPrefs.GetInt("SelectedFlag") - 1))
                     iterateFlag = true;
 
             if (iterateFlag)

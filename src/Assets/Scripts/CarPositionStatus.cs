@@ -100,7 +100,7 @@ public class CarPositionStatus : MonoBehaviour
 		
 		OnCarLanding();
 
-		airTime = 0;
+		this.airTime = 0;
 
 	}
 
@@ -128,11 +128,11 @@ public class CarPositionStatus : MonoBehaviour
 					DriftZoneCam driftZoneCam = other.gameObject.GetComponent<DriftZoneCam>();
 					int expectedTotalCones = driftZoneCam.conesInfoHolder != null ? driftZoneCam.conesInfoHolder.totalCones : 0;
 					
-					OnEnteringDriftZone(driftZoneCam.camPoint,expectedTotalCones,driftZoneCam.conesInfoHolder.turnRight);
+					OnEnteringDriftZone(driftZoneCam.camPoint,expectedTotalCones,driftZoneCam.conesInfoHolder != null && driftZoneCam.conesInfoHolder.turnRight);
 
 					if (carbodyscript != null)
 					{
-						carbodyscript.actualTurnDirection = driftZoneCam.conesInfoHolder.turnRight ? -1 : 1;
+						carbodyscript.actualTurnDirection = driftZoneCam.conesInfoHolder != null && driftZoneCam.conesInfoHolder.turnRight ? -1 : 1;
 					}
 				}
 				

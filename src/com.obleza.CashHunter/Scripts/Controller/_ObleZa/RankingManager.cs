@@ -54,6 +54,7 @@ public class RankingManager : MonoBehaviour {
                         RankPalleteScript.instance.postRank(false);
                     }
 					raceCars.RemoveAt(i);
+					i--;
 				}
 			}
 

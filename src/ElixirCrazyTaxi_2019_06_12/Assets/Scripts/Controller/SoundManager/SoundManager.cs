@@ -236,9 +236,9 @@ public class SoundManager : MonoBehaviour {
 			return;
 		}
 
+		instance.musicAudio.clip = nameMusic;
 		if(IsMusicOff()) return;
 		
-		instance.musicAudio.clip = nameMusic;
 		instance.musicAudio.Play();
 	}
 	
@@ -326,6 +326,11 @@ public class SoundManager : MonoBehaviour {
 			isMusicOff = MUSIC_ON;
 			PlayerPrefs.SetInt(MUSIC_PREF_KEY, MUSIC_ON);
 			musicAudio.UnPause();
+			if(!musicAudio.isPlaying)
+			{
+				musicAudio.volume = bgMusicValue;
+				musicAudio.Play();
+			}
 		}
 		else
 		{
