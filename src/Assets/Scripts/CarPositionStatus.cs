@@ -127,12 +127,13 @@ public class CarPositionStatus : MonoBehaviour
 				{
 					DriftZoneCam driftZoneCam = other.gameObject.GetComponent<DriftZoneCam>();
 					int expectedTotalCones = driftZoneCam.conesInfoHolder != null ? driftZoneCam.conesInfoHolder.totalCones : 0;
+					bool turnRight = driftZoneCam.conesInfoHolder != null && driftZoneCam.conesInfoHolder.turnRight;
 					
-					OnEnteringDriftZone(driftZoneCam.camPoint,expectedTotalCones,driftZoneCam.conesInfoHolder != null && driftZoneCam.conesInfoHolder.turnRight);
+					OnEnteringDriftZone(driftZoneCam.camPoint,expectedTotalCones,turnRight);
 
 					if (carbodyscript != null)
 					{
-						carbodyscript.actualTurnDirection = driftZoneCam.conesInfoHolder != null && driftZoneCam.conesInfoHolder.turnRight ? -1 : 1;
+						carbodyscript.actualTurnDirection = turnRight ? -1 : 1;
 					}
 				}
 				
