@@ -146,7 +146,7 @@ public class RuleTests
 		Assert.Null(pool.activatePoolObject("GEM", Vector3.zero));
 		Assert.Contains("Key does not match with any Pool-KEY", Game.Output);
 		CoinScript coin = pool.activatePoolObject("COIN", Vector3.zero);
-		pool.deactivatePoolObect("COIN", coin);
+		pool.deactivatePoolObject("COIN", coin);
 		Assert.Same(coin, pool.activatePoolObject("COIN", Vector3.one));
 		for (int i = 1; i < 20; i++)
 			Assert.NotNull(pool.activatePoolObject("COIN", Vector3.one));

@@ -83,7 +83,7 @@ public class ObjectPoolHandler : MonoBehaviour
         return instantiatedPoolObject;
     }
 
-    public void deactivatePoolObect(string key, CoinScript poolObject)
+    public void deactivatePoolObject(string key, CoinScript poolObject)
     {
         int index = -1;
         for (int i = 0; i < poolObjects.Length; i++)

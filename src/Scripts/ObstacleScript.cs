@@ -88,7 +88,7 @@ public class ObstacleScript : MonoBehaviour
             {
                 rewardedCoin.triggerCoin();
                 yield return new WaitForSeconds(1f);
-                ObjectPoolHandler.instance.deactivatePoolObect("COIN", rewardedCoin);
+                ObjectPoolHandler.instance.deactivatePoolObject("COIN", rewardedCoin);
             }
         }
 

@@ -46,7 +46,7 @@ public class PooolTest : MonoBehaviour {
 
 	void deactivateCoin(){
 		if(spawnedObjects.Count > 0 ){
-			ObjectPoolHandler.instance.deactivatePoolObect("COIN", spawnedObjects[spawnedObjects.Count - 1]);
+			ObjectPoolHandler.instance.deactivatePoolObject("COIN", spawnedObjects[spawnedObjects.Count - 1]);
 			spawnedObjects.RemoveAt(spawnedObjects.Count - 1);
 		}else{
 			print("No coin Spawned");
