@@ -26,9 +26,9 @@ public class SoundManager : MonoBehaviour {
 
 	private const int MUSIC_ON = 1;
 
-	private static int isSoundOff = SOUND_ON;
+	private static int soundPreference = SOUND_ON;
 
-	private static int isMusicOff = MUSIC_ON;
+	private static int musicPreference = MUSIC_ON;
 
 	[Space]
 	public AudioClip commonButtonSound;
@@ -97,8 +97,8 @@ public class SoundManager : MonoBehaviour {
     }
 
 	void OnLevelWasLoaded(int i){
-		isMusicOff = PlayerPrefs.GetInt(MUSIC_PREF_KEY, MUSIC_ON);
-		isSoundOff = PlayerPrefs.GetInt(SOUND_PREF_KEY, SOUND_ON);
+		musicPreference = PlayerPrefs.GetInt(MUSIC_PREF_KEY, MUSIC_ON);
+		soundPreference = PlayerPrefs.GetInt(SOUND_PREF_KEY, SOUND_ON);
 	}
 	
     void Awake ()
@@ -114,8 +114,8 @@ public class SoundManager : MonoBehaviour {
 			return;
 		}
 
-		isMusicOff = PlayerPrefs.GetInt(MUSIC_PREF_KEY, MUSIC_ON);
-		isSoundOff = PlayerPrefs.GetInt(SOUND_PREF_KEY, SOUND_ON);
+		musicPreference = PlayerPrefs.GetInt(MUSIC_PREF_KEY, MUSIC_ON);
+		soundPreference = PlayerPrefs.GetInt(SOUND_PREF_KEY, SOUND_ON);
 		bgMusicValue = 0.65f;
 		bgAudio = gameObject.AddComponent<AudioSource>();
 		bgAudio.loop = true;
@@ -132,7 +132,7 @@ public class SoundManager : MonoBehaviour {
 		coneAudioSource.volume = 1f;
 
 		coneAudioSource2 = gameObject.AddComponent<AudioSource>();
-		coneAudioSource.volume = 1f;
+		coneAudioSource2.volume = 1f;
 	}
 
     // Use this for initialization
@@ -140,7 +140,7 @@ public class SoundManager : MonoBehaviour {
 		fadeInSound = false;
 		fadeOutSound = false;
 
-		if(isMusicOff == MUSIC_OFF)
+		if(musicPreference == MUSIC_OFF)
 		{
 			musicAudio.volume = 0f;
 		} 
@@ -176,21 +176,21 @@ public class SoundManager : MonoBehaviour {
 		instance.PlaySound(clip, instance.soundFx, volume);
 	}
 
-	public static void PlayConeSfx(AudioClip nameSound, float volume)
+	public static void PlayConeSfx(AudioClip clip, float volume)
 	{
 		if (IsSoundOff() || instance == null) return;
 
 		if(!instance.coneAudioSource.isPlaying)
 		{
-			instance.PlaySound(nameSound, instance.coneAudioSource, volume);
+			instance.PlaySound(clip, instance.coneAudioSource, volume);
 		}
 		else if(!instance.coneAudioSource2.isPlaying)
 		{
-			instance.PlaySound(nameSound, instance.coneAudioSource2, volume);
+			instance.PlaySound(clip, instance.coneAudioSource2, volume);
 		}
 		else
 		{
-			instance.PlaySound(nameSound, instance.soundFx, volume);
+			instance.PlaySound(clip, instance.soundFx, volume);
 		}
 	}
 
@@ -199,7 +199,7 @@ public class SoundManager : MonoBehaviour {
 		if(instance == null) Debug.Log("No SoundManager Found");
 	}
 
-	public static void StopSfx(AudioClip nameBgAudio)
+	public static void StopSfx(AudioClip clip)
 	{
 		if(instance == null)
 		{
@@ -212,7 +212,7 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 
-	public static void StopMusic(AudioClip nameMusic)
+	public static void StopMusic(AudioClip clip)
 	{
 		if(instance == null)
 		{
@@ -228,7 +228,7 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 
-	public static void PlayMusic(AudioClip nameMusic)
+	public static void PlayMusic(AudioClip clip)
 	{
 		if(instance == null)
 		{
@@ -236,7 +236,7 @@ public class SoundManager : MonoBehaviour {
 			return;
 		}
 
-		instance.musicAudio.clip = nameMusic;
+		instance.musicAudio.clip = clip;
 		if(IsMusicOff()) return;
 		
 		instance.musicAudio.Play();
@@ -311,19 +311,19 @@ public class SoundManager : MonoBehaviour {
 
 	public static bool IsSoundOff()
 	{
-		return isSoundOff == SOUND_OFF;
+		return soundPreference == SOUND_OFF;
 	}
 	
 	public static bool IsMusicOff()
 	{
-		return isMusicOff == MUSIC_OFF;
+		return musicPreference == MUSIC_OFF;
 	}
 
 	public void ToggleMusic()
 	{
 		if(IsMusicOff())
 		{
-			isMusicOff = MUSIC_ON;
+			musicPreference = MUSIC_ON;
 			PlayerPrefs.SetInt(MUSIC_PREF_KEY, MUSIC_ON);
 			musicAudio.UnPause();
 			if(!musicAudio.isPlaying)
@@ -334,7 +334,7 @@ public class SoundManager : MonoBehaviour {
 		}
 		else
 		{
-			isMusicOff = MUSIC_OFF;	
+			musicPreference = MUSIC_OFF;	
 			PlayerPrefs.SetInt(MUSIC_PREF_KEY, MUSIC_OFF);
 			musicAudio.Pause();
 		}
@@ -344,13 +344,13 @@ public class SoundManager : MonoBehaviour {
 	{
 		if(IsSoundOff())
 		{
-			isSoundOff = SOUND_ON;
+			soundPreference = SOUND_ON;
 			PlayerPrefs.SetInt(SOUND_PREF_KEY, SOUND_ON);
 			SoundVolume = 1f;
 		}
 		else
 		{
-			isSoundOff = SOUND_OFF;
+			soundPreference = SOUND_OFF;
 			PlayerPrefs.SetInt(SOUND_PREF_KEY, SOUND_OFF);
 			SoundVolume = 0f;
 		}
