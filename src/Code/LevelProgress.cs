@@ -70,10 +70,10 @@ public class LevelProgress : MonoBehaviour
            
         }
         
-        levelChanged = PlayerPrefs.GetInt("isLevelComplete", 0) == 0 ? false : true;
+        levelChanged = PlayerPrefs.GetInt("isLevelComplete", 0) != 0;
         if (!levelChanged)
         {
-            transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(pointerNumber * 1f, transform.localPosition.y ,transform.localPosition.z), Time.deltaTime);
+            transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(pointerNumber, transform.localPosition.y ,transform.localPosition.z), Time.deltaTime);
 
         }
         for(int i = 0; i < rwTitleBgs.Length; i++)

@@ -74,12 +74,12 @@ public class CarBodyScript : MonoBehaviour
         pivot_RearRight_LocalPos = pivot_RearRight.localPosition;
 
         //Assign the drifting particles for wheels and turn them off for now
-        rearLeft_driftParticles = Instantiate(driftParticles, Vector3.zero, driftParticles.transform.rotation) as GameObject;
-        rearLeft_driftParticles.transform.parent = pivot_RearLeft.transform;
+        rearLeft_driftParticles = Instantiate(driftParticles, Vector3.zero, driftParticles.transform.rotation);
+        rearLeft_driftParticles.transform.parent = pivot_RearLeft;
         rearLeft_driftParticles.transform.localPosition = driftParticles.transform.position;
         rearLeft_driftParticles.SetActive(false);
-        rearRight_driftParticles = Instantiate(driftParticles, Vector3.zero, driftParticles.transform.rotation) as GameObject;
-        rearRight_driftParticles.transform.parent = pivot_RearRight.transform;
+        rearRight_driftParticles = Instantiate(driftParticles, Vector3.zero, driftParticles.transform.rotation);
+        rearRight_driftParticles.transform.parent = pivot_RearRight;
         rearRight_driftParticles.transform.localPosition = driftParticles.transform.position;
         rearRight_driftParticles.SetActive(false);
         //assign the skid trail too
@@ -148,21 +148,21 @@ public class CarBodyScript : MonoBehaviour
 
     void checkWheelPos()
     {
-        if (pivot_RearLeft.localPosition.y > 0 - 0.3f)
+        if (pivot_RearLeft.localPosition.y > -0.3f)
         {
             body_FrontPivot.localRotation = Quaternion.Slerp(body_FrontPivot.localRotation, Quaternion.Euler(4 + (pivot_RearLeft.localPosition.y + 0.3f) * 10, body_FrontPivot.localEulerAngles.y, body_FrontPivot.localEulerAngles.z), 10 * Time.deltaTime);
         }
         else if (body_FrontPivot.localEulerAngles.x > 0)
         {
-            body_FrontPivot.localRotation = Quaternion.Slerp(body_FrontPivot.localRotation, Quaternion.Euler(0, 0, 0), 10 * Time.deltaTime);
+            body_FrontPivot.localRotation = Quaternion.Slerp(body_FrontPivot.localRotation, Quaternion.identity, 10 * Time.deltaTime);
         }
-        if (pivot_FrontRight.localPosition.y > 0 - 0.3f)
+        if (pivot_FrontRight.localPosition.y > -0.3f)
         {
             body_RearPivot.localRotation = Quaternion.Slerp(body_RearPivot.localRotation, Quaternion.Euler(-4 + (pivot_FrontRight.localPosition.y + 0.3f) * -10, body_RearPivot.localEulerAngles.y, body_RearPivot.localEulerAngles.z), 10 * Time.deltaTime);
         }
         else if (body_RearPivot.localEulerAngles.x > 0)
         {
-            body_RearPivot.localRotation = Quaternion.Slerp(body_RearPivot.localRotation, Quaternion.Euler(0, 0, 0), 10 * Time.deltaTime);
+            body_RearPivot.localRotation = Quaternion.Slerp(body_RearPivot.localRotation, Quaternion.identity, 10 * Time.deltaTime);
         }
     }
 

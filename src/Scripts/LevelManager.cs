@@ -52,7 +52,7 @@ public class LevelManager : MonoBehaviour
 
         PlayerPrefs.SetInt("DisplayLevel", playingLevelNum+1);
 
-        TweenController.instance.difficulty = (TweenController.instance.difficulty + 0.05f) <= 1f ? (TweenController.instance.difficulty + 0.05f) : 1f;
+        TweenController.instance.difficulty = Mathf.Min(TweenController.instance.difficulty + 0.05f, 1f);
 
         if (CurrentLevel <= noOfLevels)
         {

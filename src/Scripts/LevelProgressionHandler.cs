@@ -48,7 +48,7 @@ public class LevelProgressionHandler : MonoBehaviour
         pointerNumber = (currentLevelNumber - 1) % 10;
         previousPointerNum = (pointerNumber == 0) ? LP_Pointers.Length - 1 : pointerNumber - 1;
 
-        levelChanged = (PlayerPrefs.GetInt("isLevelComplete", 0) != 0) ? true : false;
+        levelChanged = PlayerPrefs.GetInt("isLevelComplete", 0) != 0;
         PlayerPrefs.SetInt("isLevelComplete", 0);
 
         if (!firstTime)

@@ -88,7 +88,7 @@ public class OpponentsNameScript : MonoBehaviour
 
         List<int> returnVal = new List<int>();
 
-        List<string> tempStr = new List<string>(selectedOppNames.Split(char.Parse(";")));
+        List<string> tempStr = new List<string>(selectedOppNames.Split(';'));
 
         for (int i = 0; i < oppLength; i++)
         {

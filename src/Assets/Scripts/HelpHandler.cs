@@ -31,7 +31,7 @@ public class HelpHandler : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        isFirstDrift = PlayerPrefs.GetInt("firstDrift", 1) == 1 ? true : true;
+        isFirstDrift = true;
 
         TweenController.instance.driftHelpEnabled = true;
         TweenController.instance.flipHelpEnabled = true;
@@ -54,7 +54,7 @@ public class HelpHandler : MonoBehaviour
         
         if (currentLevel != 1 && lossCount < 3)
         {
-            GetComponent<HelpHandler>().enabled = false;
+            enabled = false;
             TweenController.instance.driftHelpEnabled = false;
         }
     }

@@ -58,7 +58,7 @@ public class TimeManipulator : MonoBehaviour
 				Time.timeScale = timeScale;
 			} else {
 				Time.timeScale = 1f;
-				GetComponent<TimeManipulator> ().enabled = false;
+				enabled = false;
 			}
 		}
 	}
