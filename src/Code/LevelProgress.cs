@@ -52,22 +52,11 @@ public class LevelProgress : MonoBehaviour
         
         pointerNumber = (currentLevelNumber - 1) %10 + 1;
         
-        int totalLevelsCounter = 0;
-        if(currentLevelNumber > 10)
-        {
-            totalLevelsCounter = 10;
-        }
-        if(currentLevelNumber > 20)
-        {
-            totalLevelsCounter = 20;
-        }
         var shortenedIndex = displayLevelNumber - ((displayLevelNumber - 1) % 10);
         for(int i =0;i<LP_Pointers.Length;i++)
         {
             LP_Pointers[i].locationLevelNumber.text = shortenedIndex < 100 ? shortenedIndex.ToString("00") : shortenedIndex.ToString("000");
             shortenedIndex++;
-            totalLevelsCounter++;
-           
         }
         
         levelChanged = PlayerPrefs.GetInt("isLevelComplete", 0) != 0;

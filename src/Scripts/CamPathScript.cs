@@ -92,7 +92,7 @@ public class CamPathScript : MonoBehaviour
         }
 
         pathPercentage = TweenController.instance.playerCar.pathPercentage % 1;
-        targetPos = iTween.PointOnPath(camWaypoints, TweenController.instance.playerCar.pathPercentage % 1);
+        targetPos = iTween.PointOnPath(camWaypoints, pathPercentage);
 
     }
 
@@ -107,8 +107,7 @@ public class CamPathScript : MonoBehaviour
     {
         iTween.Stop(mainCamTransform.gameObject);
         normalFollow = false;
-        Vector3 towardsTheCar = targetPos;
-        towardsTheCar = target.position - Quaternion.Euler(0, 0, 0) * (target.forward * distance * 1.5f);
+        Vector3 towardsTheCar = target.position - target.forward * distance * 1.5f;
         towardsTheCar = new Vector3(towardsTheCar.x, (targetPos.y + height), towardsTheCar.z);
         transform.position = mainCamTransform.position;
         mainCamTransform.localPosition = Vector3.zero;
@@ -176,7 +175,6 @@ public class CamPathScript : MonoBehaviour
     {
         wantedRotationAngle = Mathf.LerpAngle(wantedRotationAngle, target.eulerAngles.y, rotationDamping * Time.deltaTime);
         float wantedHeight = targetPos.y + height;
-        float currentRotationAngle = transform.eulerAngles.y;
         float currentHeight = transform.position.y;
         currentHeight = Mathf.LerpUnclamped(currentHeight, wantedHeight, heightDamping * Time.deltaTime);
         Quaternion currentRotation = Quaternion.Euler(0, wantedRotationAngle, 0);
@@ -208,8 +206,7 @@ public class CamPathScript : MonoBehaviour
     {
         if (!crashTarget)
             return;
-        Vector3 towards = crashTarget.eulerAngles;
-        float wantedRotationAngle = towards.y;
+        float wantedRotationAngle = crashTarget.eulerAngles.y;
         float wantedHeight = crashTarget.position.y + height;
         float currentRotationAngle = transform.eulerAngles.y;
         float currentHeight = transform.position.y;

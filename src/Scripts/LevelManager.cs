@@ -24,7 +24,6 @@ public class LevelManager : MonoBehaviour
         nextLevelNum = playingLevelNum + 1;
 
         print("GA Level Start : " + playingLevelNum);
-        string guID = "Level_" + playingLevelNum + " Start";
     }
 
     void Start()
@@ -45,7 +44,6 @@ public class LevelManager : MonoBehaviour
     {
 
         print("GA Level Complete : " + playingLevelNum);
-        string guID = "Level_" + playingLevelNum + " Completed";
 
         
         CurrentLevel++;

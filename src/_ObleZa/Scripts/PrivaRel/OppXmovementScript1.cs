@@ -125,13 +125,13 @@ public class OppXmovementScript1 : MonoBehaviour {
                 }
                 else
                 {
-                    minX = Mathf.Lerp(minX, 0, Time.unscaledDeltaTime * 1f);
+                    minX = Mathf.Lerp(minX, 0, Time.unscaledDeltaTime);
                 }
             }
 
             if (oppCar.lookAtTargetTrigger.isNearDriftZone)
             {
-                minX = Mathf.Lerp(minX, Mathf.Clamp(minX, 7f, 7f) * finalDir, 4f * Time.unscaledDeltaTime);
+                minX = Mathf.Lerp(minX, 7f * finalDir, 4f * Time.unscaledDeltaTime);
                 tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime * 15f);
             }
             else
@@ -150,7 +150,7 @@ public class OppXmovementScript1 : MonoBehaviour {
             if (!oppCar.lookAtTargetTrigger.isNearDriftZone)
             {
                 minX = Mathf.Clamp(minX, 0, 6f) * finalDir;
-                tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime * 1f);
+                tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime);
             }
 
             transform.localPosition = Vector3.LerpUnclamped(transform.localPosition, new Vector3(toPoint.x + minX, transform.localPosition.y, initLocalPos.z), 0.25f * Time.timeScale + 0.3f * (minX / 6f) * Time.deltaTime);

@@ -130,13 +130,13 @@ public class OppXmovementScript : MonoBehaviour {
                 }
                 else
                 {
-                    minX = Mathf.Lerp(minX, 0, Time.unscaledDeltaTime * 1f);
+                    minX = Mathf.Lerp(minX, 0, Time.unscaledDeltaTime);
                 }
             }
 
             if (oppCar.lookAtTargetTrigger.isNearDriftZone)
             {
-                minX = Mathf.Lerp(minX, Mathf.Clamp(minX, 7f, 7f) * finalDir, 4f * Time.unscaledDeltaTime);
+                minX = Mathf.Lerp(minX, 7f * finalDir, 4f * Time.unscaledDeltaTime);
                 tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime * 10f);
             }
             else
@@ -158,7 +158,7 @@ public class OppXmovementScript : MonoBehaviour {
                 tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime * 5f);
             }
             
-            if(!oppCar.lookAtTargetTrigger.isNearDriftZone && lerpXValue || lerpXValue)
+            if(lerpXValue)
             {
                 transform.localPosition = Vector3.LerpUnclamped(transform.localPosition, new Vector3(toPoint.x + tempX, transform.localPosition.y, initLocalPos.z), 0.25f * Time.timeScale + 0.3f * (minX / 6f) * Time.deltaTime);
             }
