@@ -52,11 +52,11 @@ public class LevelProgress : MonoBehaviour
         
         pointerNumber = (currentLevelNumber - 1) %10 + 1;
         
-        var shortenedIndex = displayLevelNumber - ((displayLevelNumber - 1) % 10);
+        var labelNumber = displayLevelNumber - ((displayLevelNumber - 1) % 10);
         for(int i =0;i<LP_Pointers.Length;i++)
         {
-            LP_Pointers[i].locationLevelNumber.text = shortenedIndex < 100 ? shortenedIndex.ToString("00") : shortenedIndex.ToString("000");
-            shortenedIndex++;
+            LP_Pointers[i].locationLevelNumber.text = labelNumber < 100 ? labelNumber.ToString("00") : labelNumber.ToString("000");
+            labelNumber++;
         }
         
         levelChanged = PlayerPrefs.GetInt("isLevelComplete", 0) != 0;

@@ -195,10 +195,10 @@ public class CamPathScript : MonoBehaviour
         currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, rotationDamping * Time.unscaledDeltaTime * 0.5f);
         currentHeight = Mathf.LerpUnclamped(currentHeight, wantedHeight, heightDamping * Time.unscaledDeltaTime * 0.5f);
         Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
-        Vector3 vector3 = target.position;
-        vector3 -= currentRotation * Vector3.forward * 12f;
-        vector3 = new Vector3(vector3.x, currentHeight, vector3.z);
-        mainCamTransform.position = Vector3.Lerp(mainCamTransform.position, vector3, Time.deltaTime * 10f);
+        Vector3 wantedPosition = target.position;
+        wantedPosition -= currentRotation * Vector3.forward * 12f;
+        wantedPosition = new Vector3(wantedPosition.x, currentHeight, wantedPosition.z);
+        mainCamTransform.position = Vector3.Lerp(mainCamTransform.position, wantedPosition, Time.deltaTime * 10f);
         mainCamTransform.LookAt(target);
     }
 
@@ -214,11 +214,11 @@ public class CamPathScript : MonoBehaviour
         currentHeight = Mathf.LerpUnclamped(currentHeight, wantedHeight, heightDamping * Time.unscaledDeltaTime);
 
         Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
-        Vector3 vector3 = crashTarget.position;
-        vector3 -= currentRotation * Vector3.forward * distance;
-        vector3 = new Vector3(vector3.x, currentHeight, vector3.z);
+        Vector3 wantedPosition = crashTarget.position;
+        wantedPosition -= currentRotation * Vector3.forward * distance;
+        wantedPosition = new Vector3(wantedPosition.x, currentHeight, wantedPosition.z);
 
-        transform.position = Vector3.Lerp(transform.position, vector3, Time.unscaledDeltaTime);
+        transform.position = Vector3.Lerp(transform.position, wantedPosition, Time.unscaledDeltaTime);
         Quaternion lookTargetRot = Quaternion.LookRotation(crashTarget.position - transform.position);
         transform.rotation = Quaternion.Slerp(transform.rotation, lookTargetRot, Time.unscaledDeltaTime);
     }

@@ -306,17 +306,17 @@ public class LevelProgressionHandler : MonoBehaviour
                                     "time", 1f,
                                     "islocal", false,
                                     "easetype", iTween.EaseType.easeInCirc,
-                                    "oncomplete", "camShake2",
+                                    "oncomplete", "shakeCamAndLoadScene",
                                     "oncompletetarget", this.gameObject
                     ));
     }
 
-    void delayShakeSound()
+    void playShakeSound()
     {
         SoundManager.PlaySfx(SoundManager.instance.Fx_ShakePic, 0.25f);
     }
 
-    void camShake2()
+    void shakeCamAndLoadScene()
     {
         iTween.ShakePosition(mainCamTransform.gameObject,
                                 iTween.Hash(
@@ -325,7 +325,7 @@ public class LevelProgressionHandler : MonoBehaviour
                                         "oncomplete", "loadScene",
                                         "oncompletetarget", this.gameObject
                         ));
-        delayShakeSound2();
+        playStampSound();
     }
 
     void LevelProgressionMusic()
@@ -333,7 +333,7 @@ public class LevelProgressionHandler : MonoBehaviour
         SoundManager.PlaySfx(SoundManager.instance.Fx_Stamp, 0.25f);
     }
 
-    void delayShakeSound2()
+    void playStampSound()
     {
         SoundManager.PlaySfx(SoundManager.instance.Fx_Stamp, 0.25f);
     }

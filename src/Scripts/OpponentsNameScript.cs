@@ -88,11 +88,11 @@ public class OpponentsNameScript : MonoBehaviour
 
         List<int> returnVal = new List<int>();
 
-        List<string> tempStr = new List<string>(selectedOppNames.Split(';'));
+        List<string> savedIndexes = new List<string>(selectedOppNames.Split(';'));
 
         for (int i = 0; i < oppLength; i++)
         {
-            returnVal.Add(int.Parse(tempStr[i]));
+            returnVal.Add(int.Parse(savedIndexes[i]));
         }
 
         return returnVal;

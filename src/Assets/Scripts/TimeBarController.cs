@@ -110,13 +110,13 @@ public class TimeBarController : MonoBehaviour
 
 	void setTimerText (float time)
 	{
-		float timerMin = time * 60;
-		string timerSecs = timerMin.ToString ("00.");
-		string timerMillis = ((timerMin * 100) % 60).ToString ("00.");
+		float secondsLeft = time * 60;
+		string timerSecs = secondsLeft.ToString ("00.");
+		string timerMillis = ((secondsLeft * 100) % 60).ToString ("00.");
 
-		if (timerMin > 1f) {
+		if (secondsLeft > 1f) {
 			timerText.text = "00" + ":" + timerSecs + ":" + timerMillis;
-			if (timerMin < 10f) {
+			if (secondsLeft < 10f) {
 				timerText.color = Color.Lerp (timerText.color, Color.red, Time.deltaTime);
 			}
 		}

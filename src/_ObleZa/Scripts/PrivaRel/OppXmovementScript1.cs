@@ -16,7 +16,7 @@ public class OppXmovementScript1 : MonoBehaviour {
     Vector3 toPoint;
     Vector3 initLocalPos;
     float finalDir;
-    float tempX;
+    float smoothedMinX;
 
     // Use this for initialization
     void Start () {
@@ -88,7 +88,7 @@ public class OppXmovementScript1 : MonoBehaviour {
         if (playerCar.pathPercentage > 0.005f)
         {
             //Get how far all other cars are.
-            float temp = 1f;
+            float side = 1f;
 
             for (int i = 0; i < RankingManager.instance.raceCars.Count - 1; i++)
             {
@@ -99,8 +99,8 @@ public class OppXmovementScript1 : MonoBehaviour {
                 if (dist < width && dist > 0.2f)
                 {
                     Vector3 dir = transform.position - RankingManager.instance.raceCars[i].carBody.carMainParent.transform.position;
-                    temp = AngleDir(oppCar.lookAtTarget.position - oppCar.car.transform.position, dir, Vector3.up);
-                    toPoint = transform.InverseTransformPoint(transform.position + transform.right * (temp * (width / dist)));
+                    side = AngleDir(oppCar.lookAtTarget.position - oppCar.car.transform.position, dir, Vector3.up);
+                    toPoint = transform.InverseTransformPoint(transform.position + transform.right * (side * (width / dist)));
                     if (allowPrints)
                     {
                         Debug.DrawLine(transform.position, transform.TransformPoint(toPoint), Color.red);
@@ -132,7 +132,7 @@ public class OppXmovementScript1 : MonoBehaviour {
             if (oppCar.lookAtTargetTrigger.isNearDriftZone)
             {
                 minX = Mathf.Lerp(minX, 7f * finalDir, 4f * Time.unscaledDeltaTime);
-                tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime * 15f);
+                smoothedMinX = Mathf.Lerp(smoothedMinX, minX, Time.unscaledDeltaTime * 15f);
             }
             else
             {
@@ -150,7 +150,7 @@ public class OppXmovementScript1 : MonoBehaviour {
             if (!oppCar.lookAtTargetTrigger.isNearDriftZone)
             {
                 minX = Mathf.Clamp(minX, 0, 6f) * finalDir;
-                tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime);
+                smoothedMinX = Mathf.Lerp(smoothedMinX, minX, Time.unscaledDeltaTime);
             }
 
             transform.localPosition = Vector3.LerpUnclamped(transform.localPosition, new Vector3(toPoint.x + minX, transform.localPosition.y, initLocalPos.z), 0.25f * Time.timeScale + 0.3f * (minX / 6f) * Time.deltaTime);

@@ -7,7 +7,7 @@ public class SlowMotion : MonoBehaviour {
 	public float speed = 0.01f;
 	public float duration = 1f;
 
-	bool flag;
+	bool isTriggered;
 
 	// Use this for initialization
 	void Start () {
@@ -20,8 +20,8 @@ public class SlowMotion : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other){
-		if(other.tag == "Player" && !flag){
-			flag = true;
+		if(other.tag == "Player" && !isTriggered){
+			isTriggered = true;
 			StartCoroutine(ChangeTimeScale());
 		}
 	}

@@ -16,7 +16,7 @@ public class OppXmovementScript : MonoBehaviour {
     Vector3 toPoint;
     Vector3 initLocalPos;
     float finalDir;
-    float tempX;
+    float smoothedMinX;
     public static bool lerpXValue = false;
 
     // Use this for initialization
@@ -93,7 +93,7 @@ public class OppXmovementScript : MonoBehaviour {
         if (playerCar.pathPercentage > 0.005f)
         {
             //Get how far all other cars are.
-            float temp = 1f;
+            float side = 1f;
 
             for (int i = 0; i < RankingManager.instance.raceCars.Count - 1; i++)
             {
@@ -104,8 +104,8 @@ public class OppXmovementScript : MonoBehaviour {
                 if (dist < width && dist > 0.2f)
                 {
                     Vector3 dir = transform.position - RankingManager.instance.raceCars[i].carBody.carMainParent.transform.position;
-                    temp = AngleDir(oppCar.lookAtTarget.position - oppCar.car.transform.position, dir, Vector3.up);
-                    toPoint = transform.InverseTransformPoint(transform.position + transform.right * (temp * (width / dist)));
+                    side = AngleDir(oppCar.lookAtTarget.position - oppCar.car.transform.position, dir, Vector3.up);
+                    toPoint = transform.InverseTransformPoint(transform.position + transform.right * (side * (width / dist)));
                     if (allowPrints)
                     {
                         Debug.DrawLine(transform.position, transform.TransformPoint(toPoint), Color.red);
@@ -137,7 +137,7 @@ public class OppXmovementScript : MonoBehaviour {
             if (oppCar.lookAtTargetTrigger.isNearDriftZone)
             {
                 minX = Mathf.Lerp(minX, 7f * finalDir, 4f * Time.unscaledDeltaTime);
-                tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime * 10f);
+                smoothedMinX = Mathf.Lerp(smoothedMinX, minX, Time.unscaledDeltaTime * 10f);
             }
             else
             {
@@ -155,12 +155,12 @@ public class OppXmovementScript : MonoBehaviour {
             if (!oppCar.lookAtTargetTrigger.isNearDriftZone)
             {
                 minX = Mathf.Clamp(minX, 0, 6f) * finalDir;
-                tempX = Mathf.Lerp(tempX, minX, Time.unscaledDeltaTime * 5f);
+                smoothedMinX = Mathf.Lerp(smoothedMinX, minX, Time.unscaledDeltaTime * 5f);
             }
             
             if(lerpXValue)
             {
-                transform.localPosition = Vector3.LerpUnclamped(transform.localPosition, new Vector3(toPoint.x + tempX, transform.localPosition.y, initLocalPos.z), 0.25f * Time.timeScale + 0.3f * (minX / 6f) * Time.deltaTime);
+                transform.localPosition = Vector3.LerpUnclamped(transform.localPosition, new Vector3(toPoint.x + smoothedMinX, transform.localPosition.y, initLocalPos.z), 0.25f * Time.timeScale + 0.3f * (minX / 6f) * Time.deltaTime);
             }
             else
             {

@@ -31,16 +31,16 @@ public class PooolTest : MonoBehaviour {
 	}
 
 	void spawnFromPool(){
-		CoinScript temp = ObjectPoolHandler.instance.activatePoolObject("COIN", transform.position);
+		CoinScript coin = ObjectPoolHandler.instance.activatePoolObject("COIN", transform.position);
 
-		if(temp == null){
+		if(coin == null){
 			print("No coin Retrieved");
 			return;
 		}
 
-		temp.transform.parent = transform;
+		coin.transform.parent = transform;
 
-		spawnedObjects.Add(temp);
+		spawnedObjects.Add(coin);
 
 	}
 

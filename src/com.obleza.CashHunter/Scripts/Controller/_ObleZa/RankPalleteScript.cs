@@ -13,35 +13,35 @@ public class RankPalleteScript : MonoBehaviour {
 
     public PlayerTime[] racerRankPallete;
 
-    int i;
+    int nextRow;
     
 
     void Awake()
     {
         instance = this;
-        i = 0;
+        nextRow = 0;
     }
 
     void OnEnable()
     {
         instance = this;
-        i = 0;
+        nextRow = 0;
     }
 
     public void postRank(bool isPlayer)
     {
-        if (i < racerRankPallete.Length)
+        if (nextRow < racerRankPallete.Length)
         {
-            racerRankPallete[i].playerTime.text = TimeBarController.instance.timerText.text;
+            racerRankPallete[nextRow].playerTime.text = TimeBarController.instance.timerText.text;
             if (isPlayer)
             {
-                racerRankPallete[i].playerName.text = "You";
+                racerRankPallete[nextRow].playerName.text = "You";
             }
             else
             {
-                racerRankPallete[i].playerName.text = OpponentsNameScript.getRandomName();
+                racerRankPallete[nextRow].playerName.text = OpponentsNameScript.getRandomName();
             }
-            i++;
+            nextRow++;
         }
     }
 }
