@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The rules and branches that the jobs rest on.
+// The rules and branches that the game rests on.
 public class RuleTests
 {
 	static readonly (string, int) level3 = ("currentLevel", 3), display3 = ("DisplayLevel", 3);

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One test a job of the game, played through the example's scenes.
-public class JobTests
+// One test for each thing the game does, played through the example's scenes.
+public class PlayTests
 {
 	[Fact]
 	public void StartUp_OpensTheSavedLevel_AndResetClearsSaves()
