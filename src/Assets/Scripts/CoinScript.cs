@@ -37,7 +37,7 @@ public class CoinScript : MonoBehaviour
 	{
 		ScoreManager.instance.updateTotalScore(1);
 		UiManager.instance.SetScore(1);
-		iTween.RotateBy(coin.gameObject, iTween.Hash("y", -10, "time", 1.5f, "islocal", true, "space", Space.Self));
+		iTween.RotateBy(coin, iTween.Hash("y", -10, "time", 1.5f, "islocal", true, "space", Space.Self));
 		iTween.MoveTo(this.gameObject,
 			iTween.Hash("y", transform.position.y + 12f, "time", 0.5f, "easetype", iTween.EaseType.easeInCirc, "islocal",
 				false));
