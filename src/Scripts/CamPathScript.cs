@@ -53,11 +53,11 @@ public class CamPathScript : MonoBehaviour
 
         if (incompleteDriftEff)
         {
-            incompleteDriftEff.gameObject.SetActive(false);
+            incompleteDriftEff.SetActive(false);
         }
         if (setScoreParticleSystem)
         {
-            setScoreParticleSystem.gameObject.SetActive(false);
+            setScoreParticleSystem.SetActive(false);
         }
 
     }

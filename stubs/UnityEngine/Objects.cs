@@ -79,7 +79,6 @@ namespace UnityEngine
 		void attach(Component c) { c.go = this; components.Add(c); }
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
